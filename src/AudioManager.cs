@@ -21,7 +21,7 @@ public class AudioManager : MonoBehaviour
     /// 当前播放的音乐
     /// -1表示不播放
     /// </summary>
-    private int curMusic;
+    private int curMusic = -1;
 
     public AudioClip[] sounds;
 
@@ -74,7 +74,6 @@ public class AudioManager : MonoBehaviour
 
     public void RandomPlay()
     {
-        // curMusic starts at 0, not -1, so the first call goes to the branch that avoids track 0.
         if (curMusic == -1)
         {
             //如果当前没有播放音乐

@@ -19,4 +19,10 @@ public class DataName
 
     public static string Car_YGStar = "YGStar";
     #endregion
+
+    #region 玩家
+    public static string CarId = "CarId";
+    public static string BestDistance = "BestDistance";
+    public static string OilCardCount = "OilCardCount";
+    #endregion
 }
