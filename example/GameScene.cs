@@ -215,7 +215,8 @@ public static class GameScene
         if (car) s.Append($" | car lane {(int)car.GetComponent<CarController>().traceId} at {car.transform.position}");
         for (int i = 0; AIManager.instance && i < AIManager.instance.transform.childCount; i++)
         {
-            s.Append(" | ai at " + AIManager.instance.transform.GetChild(i).position);
+            Vector3 ai = AIManager.instance.transform.GetChild(i).position;
+            s.Append($" | ai lane {(int)Math.Round(ai.x / 0.8f)} at {ai}");
         }
         s.Append("\n ");
         foreach (GameObject g in Host.objects.Where(g => g.activeInHierarchy))

@@ -293,9 +293,8 @@ public class CarController : MonoBehaviour
             {
                 isMagnet = false;
                 magnetTime = 0;
-                // For carId 2 this also switches off its built-in magnet effect until InitialData
-                // runs again.
-                NotesAnim.isAdsorbed = false;
+                //磁星车继续自动吸收音符
+                NotesAnim.isAdsorbed = carId == 2;
                 goMagnet.SetActive(false);
                 GameUI.instance.SetFillValue(0, 1);
                 GameUI.instance.SetFillValue(1, 1);
@@ -504,7 +503,7 @@ public class CarController : MonoBehaviour
         sprintEffect.SetActive(false);
         goMagnet.SetActive(false);
         goShield.SetActive(false);
-        NotesAnim.isAdsorbed = false;
+        NotesAnim.isAdsorbed = carId == 2;
         GameUI.instance.SetHpBar(hp / hpMax);
         GameUI.instance.SetDistance(distance);
         GameUI.instance.SetEnergy(energy);

@@ -112,11 +112,17 @@ public class RunTests
         Assert.False(right[0]);
         Assert.False(right[1]);
 
-        Play.New(carId: 2);
+        // car 2 pulls without a magnet, and still after one ends or after a revival
+        Play.New(carId: 2, items: 1);
         Assert.Equal(0, Play.Fill("magnetFill"));
         right = Host.objects.Where(g => g.CompareTag("NotesA") && g.transform.position.x > 0.7f).ToArray();
         GameScene.Run("wait 2");
         Assert.False(right[0]);
+        GameScene.Run("click magnet");
+        GameScene.Run("wait 10.1");
+        Assert.True(NotesAnim.isAdsorbed);
+        Play.Car.Revival();
+        Assert.True(NotesAnim.isAdsorbed);
     }
 
     [Fact]
