@@ -83,7 +83,7 @@ public class AudioManager : MonoBehaviour
         {
             int rdm = Random.Range(0, LevelMusics.Length);
             //防止高概率随机到同一首音乐
-            while (curMusic == rdm)
+            while (curMusic == rdm && LevelMusics.Length > 1)
             {
                 rdm = Random.Range(0, LevelMusics.Length);
             }

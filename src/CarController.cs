@@ -125,10 +125,10 @@ public class CarController : MonoBehaviour
                 isPress = true;
                 pressPoint = Input.mousePosition;
             }
-            if (Input.GetMouseButtonUp(0))
-            {
-                isPress = false;
-            }
+        }
+        if (Input.GetMouseButtonUp(0))
+        {
+            isPress = false;
         }
         if (isPress)
         {
@@ -165,7 +165,7 @@ public class CarController : MonoBehaviour
             }
         }
         //纵向滑动
-        else if (deltaMouse != Vector3.zero && Mathf.Abs(deltaMouse.x) - Mathf.Abs(deltaMouse.y) < 0 && deltaMouse.y > 0)
+        else if (deltaMouse != Vector3.zero && Mathf.Abs(deltaMouse.x) - Mathf.Abs(deltaMouse.y) < 0 && deltaMouse.y > 10)
         {
             //向上跳
             if (isGround)
@@ -238,7 +238,7 @@ public class CarController : MonoBehaviour
                 sprintEffect.SetActive(false);
                 GameUI.instance.SetFillValue(0, 1);
                 GameUI.instance.SetFillValue(1, 1);
-                GameUI.instance.SetFillValue(2, 1);
+                GameUI.instance.SetFillValue(2, carId == 2 ? 0 : 1);
             }
         }
         else
@@ -269,7 +269,7 @@ public class CarController : MonoBehaviour
                 goShield.SetActive(false);
                 GameUI.instance.SetFillValue(0, 1);
                 GameUI.instance.SetFillValue(1, 1);
-                GameUI.instance.SetFillValue(2, 1);
+                GameUI.instance.SetFillValue(2, carId == 2 ? 0 : 1);
             }
         }
 
@@ -298,7 +298,7 @@ public class CarController : MonoBehaviour
                 goMagnet.SetActive(false);
                 GameUI.instance.SetFillValue(0, 1);
                 GameUI.instance.SetFillValue(1, 1);
-                GameUI.instance.SetFillValue(2, 1);
+                GameUI.instance.SetFillValue(2, carId == 2 ? 0 : 1);
             }
         }
 
@@ -363,7 +363,7 @@ public class CarController : MonoBehaviour
     private void Magnet()
     {
         //没有开启磁铁且还有磁铁次数才能触发磁铁
-        if (!isMagnet && PlayerData.instance.MagnetTimes > 0)
+        if (!isMagnet && carId != 2 && PlayerData.instance.MagnetTimes > 0)
         {
             AudioManager.instance.OpenMagnet();
             //扣除一次磁铁次数
@@ -509,7 +509,7 @@ public class CarController : MonoBehaviour
         GameUI.instance.SetEnergy(energy);
         GameUI.instance.SetFillValue(0, 1);
         GameUI.instance.SetFillValue(1, 1);
-        GameUI.instance.SetFillValue(2, 1);
+        GameUI.instance.SetFillValue(2, carId == 2 ? 0 : 1);
         GameUI.instance.SetItemCount(0, PlayerData.instance.SprintTimes);
         GameUI.instance.SetItemCount(1, PlayerData.instance.ShieldTimes);
         GameUI.instance.SetItemCount(2, PlayerData.instance.MagnetTimes);

@@ -66,6 +66,8 @@ public class CarManager : MonoBehaviour
     /// </summary>
     public void GamePause()
     {
+        // Only a running game pauses, so the revival and result screens stay.
+        if (GameGlobal.gameState != GameState.Playing) return;
         GameGlobal.gameState = GameState.Pause;
         AudioManager.instance.pauseMusic();
         GameUI.instance.SetPausePanel(true);

@@ -118,11 +118,16 @@ public class RunTests
         right = Host.objects.Where(g => g.CompareTag("NotesA") && g.transform.position.x > 0.7f).ToArray();
         GameScene.Run("wait 2");
         Assert.False(right[0]);
+        // its magnet button takes no item and stays empty, also after an item ends or a revival
         GameScene.Run("click magnet");
+        Assert.Equal(1, PlayerData.instance.MagnetTimes);
+        GameScene.Run("click sprint");
         GameScene.Run("wait 10.1");
         Assert.True(NotesAnim.isAdsorbed);
+        Assert.Equal(0, Play.Fill("magnetFill"));
         Play.Car.Revival();
         Assert.True(NotesAnim.isAdsorbed);
+        Assert.Equal(0, Play.Fill("magnetFill"));
     }
 
     [Fact]
@@ -247,6 +252,9 @@ public class RunTests
         Assert.Equal("5", Play.Text("countdown"));
         Assert.False(Play.Shown("oil"));
         CarManager.instance.GameRevivalByOil();
+        GameScene.Run("escape");
+        GameScene.Run("click pause");
+        Assert.False(Play.Shown("PausePanel"));
         Assert.Equal(GameState.GameOver, Play.State);
         for (int revival = 0; revival < 2; revival++)
         {

@@ -51,6 +51,9 @@ public class ScriptTests
             audio.RandomPlay();
             Assert.NotSame(last, music.clip);
         }
+        // with a single level track, each pick plays it again
+        audio.LevelMusics = new[] { music.clip };
+        Assert.True(System.Threading.Tasks.Task.Run(() => { audio.RandomPlay(); audio.RandomPlay(); }).Wait(1000));
 
         // the first track of a start can be any of them
         HashSet<string> first = new HashSet<string>();
