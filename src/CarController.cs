@@ -293,12 +293,11 @@ public class CarController : MonoBehaviour
             {
                 isMagnet = false;
                 magnetTime = 0;
-                //磁星车继续自动吸收音符
-                NotesAnim.isAdsorbed = carId == 2;
+                NotesAnim.isAdsorbed = false;
                 goMagnet.SetActive(false);
                 GameUI.instance.SetFillValue(0, 1);
                 GameUI.instance.SetFillValue(1, 1);
-                GameUI.instance.SetFillValue(2, carId == 2 ? 0 : 1);
+                GameUI.instance.SetFillValue(2, 1);
             }
         }
 
