@@ -441,12 +441,12 @@ public class CarController : MonoBehaviour
         if (c.CompareTag("NotesA"))
         {
             ChangeEnergy(1);
-            GameObject temp = Instantiate(bottomEffectPrefabs[0], c.transform.position + Vector3.up * 0.1f, Quaternion.identity);
+            Instantiate(bottomEffectPrefabs[0], c.transform.position + Vector3.up * 0.1f, Quaternion.identity);
         }
         if (c.CompareTag("NotesB"))
         {
             ChangeEnergy(3);
-            GameObject temp = Instantiate(bottomEffectPrefabs[1], c.transform.position + Vector3.up * 0.1f, Quaternion.identity);
+            Instantiate(bottomEffectPrefabs[1], c.transform.position + Vector3.up * 0.1f, Quaternion.identity);
         }
         // An AI car ends the run at once whatever the hp; while invincible, the player destroys it
         // instead.
