@@ -79,8 +79,7 @@ public class AIManager : MonoBehaviour
                 }
                 else createPos.x = 0;
                 createPos.y = 0;
-                Quaternion rota = Quaternion.identity;
-                GameObject g = Instantiate(AIPrefab, createPos, rota, transform);
+                GameObject g = Instantiate(AIPrefab, createPos, Quaternion.identity, transform);
                 // target has to be set before the new car's Start runs, because AIController reads
                 // it there.
                 g.GetComponent<AIController>().target = playerTr;
